@@ -1,0 +1,8 @@
+namespace Talvoto.BeatMyTeam.Mobile.Models
+{
+    public class AppCenterConfiguration
+    {
+        public string ApiKey { get; set; }
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace Talvoto.BeatMyTeam.Mobile.Models
+{
+    public class ConfigurationSettings
+    {
+        public AppCenterConfiguration AppCenter { get; set; }
+        public BeatMyTeamConfiguration BeatMyTeamService { get; set; }
+    }
+}
