@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Messaging;
 using Talvoto.BeatMyTeam.Mobile.Models;
-using Talvoto.BeatMyTeam.Mobile.Views;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;

@@ -1,5 +1,4 @@
 using System;
-using Talvoto.BeatMyTeam.Mobile.Common;
 using Talvoto.BeatMyTeam.Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
