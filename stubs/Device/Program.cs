@@ -1,0 +1,43 @@
+// The stand-in phone's launcher: starts the app's main activity and reads commands.
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android;
+
+var phone = new Phone(Assembly.Load("Talvoto.BeatMyTeam.Mobile.Droid"));
+phone.Launch();
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+    var words = line.Trim().Split(' ', 2);
+    var rest = words.Length > 1 ? words[1].Trim() : "";
+    switch (words[0])
+    {
+        case "":
+            break;
+        case "screen":
+            Console.Write(phone.Screen());
+            break;
+        case "tap":
+            if (!phone.Tap(rest))
+                Console.WriteLine($"nothing visible shows \"{rest}\"");
+            break;
+        case "navigate":
+            phone.Navigate(rest);
+            break;
+        case "network":
+            phone.SetNetwork(rest == "on");
+            break;
+        case "wait":
+            Thread.Sleep(TimeSpan.FromSeconds(double.Parse(rest)));
+            break;
+        case "quit":
+            phone.Dispose();
+            return;
+        default:
+            Console.WriteLine("commands: screen, tap TEXT, navigate URL, network off|on, wait SECONDS, quit");
+            break;
+    }
+}
+phone.Dispose();

@@ -1,0 +1,81 @@
+using System.Linq;
+using GalaSoft.MvvmLight.Messaging;
+using Talvoto.BeatMyTeam.Mobile.Controls;
+using Talvoto.BeatMyTeam.Mobile.Messaging;
+using Talvoto.BeatMyTeam.Mobile.Models;
+using Talvoto.BeatMyTeam.Mobile.ViewModels;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Talvoto.BeatMyTeam.Mobile.Tests
+{
+    public class AppTests : PhoneTest
+    {
+        [Fact]
+        public void NewUserGetsTheStartPage()
+        {
+            Launch();
+            Assert.True(Phone.WaitUntil(() => Main.StartPageVisible && !Main.LoadingVisible));
+            var screen = Phone.Screen();
+            Assert.True(screen.Contains("Login with Facebook") && screen.Contains("Sign in with Google+"));
+            Assert.True(!screen.Contains("Play as Guest"));
+        }
+
+        [Fact]
+        public void SavedGuestGoesStraightToTheGame()
+        {
+            var guest = UserProfile.GenerateGuestProfile();
+            new Services.UserProfileService().SaveProfile(guest).Wait();
+            Launch();
+            Assert.True(Phone.WaitUntil(() => Phone.TopWebView.Url?.Contains("/account/loginguest?") == true));
+            Assert.True(Phone.TopWebView.Url.Contains("guestid=" + guest.UserId));
+            Assert.True(!Main.StartPageVisible);
+        }
+
+        [Fact]
+        public void GuestCommandLoadsTheGameAndSavesTheServerId()
+        {
+            var completed = false;
+            Launch();
+            Assert.True(Phone.WaitUntil(() => Main.StartPageVisible));
+            Messenger.Default.Register<UserProfileCompleteMessage>(this, m => completed = true);
+            Phone.OnUi(() => Application.Current.MainPage.Descendants().OfType<GameButton>().Single()
+                .GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(null));
+            Assert.True(Phone.WaitUntil(() => Main.WebAppVisible && Main.LoadingVisible && completed));
+            Assert.True(Phone.TopWebView.Url.Contains("/account/loginguest?"));
+            Assert.True(int.TryParse(SavedProfile().UserId, out _));
+            Assert.True(Phone.WaitUntil(() => !Main.LoadingVisible, 5));
+        }
+
+        [Fact]
+        public void FailedPageLoadIsRetried()
+        {
+            LaunchGuestGame();
+            Phone.Navigate(Server + "/missing");
+            Assert.True(Phone.WaitUntil(() => Loads(Server + "/missing") >= 2));
+        }
+
+        [Fact]
+        public void ConnectionLostShowsItsViewAndRegainedReloads()
+        {
+            LaunchGuestGame();
+            var game = Phone.TopWebView.Url;
+            var loads = Loads(game);
+            Phone.SetNetwork(false);
+            Assert.True(Phone.WaitUntil(() => Main.ConnectionLostVisible));
+            Assert.True(Phone.Screen().Contains("ConnectionLostView"));
+            Phone.SetNetwork(true);
+            Assert.True(Phone.WaitUntil(() => !Main.ConnectionLostVisible && Loads(game) > loads));
+        }
+
+        [Fact]
+        public void LoadingScreenShowsATipEveryFourSeconds()
+        {
+            Launch();
+            Label tip = null;
+            Phone.OnUi(() => tip = Application.Current.MainPage.Descendants().OfType<GameLoadingView>().Single().Descendants().OfType<Label>().Single());
+            Assert.True(Phone.OnUi(() => tip.Text == null));
+            Assert.True(Phone.WaitUntil(() => tip.Opacity == 1 && new GameLoadingViewModel().ScrollText.Contains(tip.Text), 6));
+        }
+    }
+}
