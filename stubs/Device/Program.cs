@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Android;
 
@@ -29,6 +30,19 @@ while ((line = Console.ReadLine()) != null)
         case "network":
             phone.SetNetwork(rest == "on");
             break;
+        case "push":
+            phone.Push(Regex.Matches(rest, @"(\w+)=(?:""([^""]*)""|(\S*))").ToDictionary(
+                m => m.Groups[1].Value, m => m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value));
+            break;
+        case "notifications":
+            lock (phone.Notifications.Shade)
+                foreach (var (id, notification) in phone.Notifications.Shade)
+                    Console.WriteLine($"{id}: {notification}");
+            break;
+        case "open":
+            if (!phone.Open(int.Parse(rest)))
+                Console.WriteLine($"no notification {rest}");
+            break;
         case "wait":
             Thread.Sleep(TimeSpan.FromSeconds(double.Parse(rest)));
             break;
@@ -36,7 +50,7 @@ while ((line = Console.ReadLine()) != null)
             phone.Dispose();
             return;
         default:
-            Console.WriteLine("commands: screen, tap TEXT, navigate URL, network off|on, wait SECONDS, quit");
+            Console.WriteLine("commands: screen, tap TEXT, navigate URL, network off|on, push KEY=VALUE ..., notifications, open ID, wait SECONDS, quit");
             break;
     }
 }

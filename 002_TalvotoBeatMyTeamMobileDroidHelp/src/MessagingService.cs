@@ -1,0 +1,16 @@
+using Firebase.Messaging;
+using Talvoto.BeatMyTeam.Mobile.Droid.Helpers;
+
+namespace Talvoto.BeatMyTeam.Mobile.Droid
+{
+    /// <summary>
+    /// Receives the Firebase data messages and shows them as notifications.
+    /// </summary>
+    public class MessagingService : FirebaseMessagingService
+    {
+        public override void OnMessageReceived(RemoteMessage message)
+        {
+            PushNotificationHelper.ProcessNotification(this, message);
+        }
+    }
+}
