@@ -40,6 +40,7 @@ namespace Android.Net
     {
         public Uri(string text) => Text = text;
         public string Text { get; }
+        public override string ToString() => Text;
     }
 }
 

@@ -32,6 +32,9 @@ namespace Android
         public NotificationManager Notifications { get; } = new NotificationManager();
         public string FirebaseToken { get; } = Guid.NewGuid().ToString("N");
         public List<Timer> Timers { get; } = new List<Timer>();
+        /// <summary>The accounts that the sign-ins hand back; none, and they cancel.</summary>
+        public Xamarin.Facebook.Profile FacebookAccount { get; set; }
+        public Gms.Auth.Api.SignIn.GoogleSignInAccount GoogleAccount { get; set; }
         /// <summary>Every line the phone printed.</summary>
         public List<string> Lines { get; } = new List<string>();
 

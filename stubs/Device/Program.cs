@@ -30,6 +30,15 @@ while ((line = Console.ReadLine()) != null)
         case "network":
             phone.SetNetwork(rest == "on");
             break;
+        case "account":
+            var a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 5 && a[0] == "facebook")
+                phone.FacebookAccount = new Xamarin.Facebook.Profile { Id = a[1], FirstName = a[2], LastName = a[3], Email = a[4] };
+            else if (a.Length == 4 && a[0] == "google")
+                phone.GoogleAccount = new Android.Gms.Auth.Api.SignIn.GoogleSignInAccount { Id = a[1], DisplayName = a[2], Email = a[3] };
+            else
+                Console.WriteLine("account facebook ID FIRST LAST EMAIL | account google ID NAME EMAIL");
+            break;
         case "push":
             phone.Push(Regex.Matches(rest, @"(\w+)=(?:""([^""]*)""|(\S*))").ToDictionary(
                 m => m.Groups[1].Value, m => m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value));
@@ -50,7 +59,7 @@ while ((line = Console.ReadLine()) != null)
             phone.Dispose();
             return;
         default:
-            Console.WriteLine("commands: screen, tap TEXT, navigate URL, network off|on, push KEY=VALUE ..., notifications, open ID, wait SECONDS, quit");
+            Console.WriteLine("commands: screen, tap TEXT, navigate URL, network off|on, account ..., push KEY=VALUE ..., notifications, open ID, wait SECONDS, quit");
             break;
     }
 }
