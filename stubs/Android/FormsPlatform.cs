@@ -59,6 +59,8 @@ namespace Xamarin.Forms.Platform.Android
                 SetSynchronizationContext(this);
                 foreach (var action in _queue.GetConsumingEnumerable())
                 {
+                    if (_queue.IsAddingCompleted)
+                        break;
                     try { action(); }
                     catch (Exception e) { global::Android.Phone.Current.Log($"app error: {e}"); }
                 }
@@ -72,7 +74,12 @@ namespace Xamarin.Forms.Platform.Android
             catch (InvalidOperationException) { } // the phone is off
         }
 
-        public void Stop() => _queue.CompleteAdding();
+        /// <summary>Switches the phone off: what is running ends, what is waiting never runs.</summary>
+        public void Stop()
+        {
+            _queue.CompleteAdding();
+            Thread.Join();
+        }
     }
 
     class PlatformServices : IPlatformServices

@@ -17,8 +17,9 @@ namespace Talvoto.BeatMyTeam.Mobile.Tests
             Launch();
             Assert.True(Phone.WaitUntil(() => Main.StartPageVisible && !Main.LoadingVisible));
             var screen = Phone.Screen();
-            Assert.True(screen.Contains("Login with Facebook") && screen.Contains("Sign in with Google+"));
-            Assert.True(!screen.Contains("Play as Guest"));
+            Assert.Contains("Login with Facebook", screen);
+            Assert.Contains("Sign in with Google+", screen);
+            Assert.DoesNotContain("Play as Guest", screen);
         }
 
         [Fact]
@@ -63,7 +64,7 @@ namespace Talvoto.BeatMyTeam.Mobile.Tests
             var loads = Loads(game);
             Phone.SetNetwork(false);
             Assert.True(Phone.WaitUntil(() => Main.ConnectionLostVisible));
-            Assert.True(Phone.Screen().Contains("ConnectionLostView"));
+            Assert.Contains("ConnectionLostView", Phone.Screen());
             Phone.SetNetwork(true);
             Assert.True(Phone.WaitUntil(() => !Main.ConnectionLostVisible && Loads(game) > loads));
         }
