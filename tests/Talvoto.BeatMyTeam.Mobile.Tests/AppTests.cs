@@ -29,8 +29,8 @@ namespace Talvoto.BeatMyTeam.Mobile.Tests
             new Services.UserProfileService().SaveProfile(guest).Wait();
             Launch();
             Assert.True(Phone.WaitUntil(() => Phone.TopWebView.Url?.Contains("/account/loginguest?") == true));
-            Assert.True(Phone.TopWebView.Url.Contains("guestid=" + guest.UserId));
-            Assert.True(!Main.StartPageVisible);
+            Assert.Contains("guestid=" + guest.UserId, Phone.TopWebView.Url);
+            Assert.False(Main.StartPageVisible);
         }
 
         [Fact]
@@ -43,7 +43,7 @@ namespace Talvoto.BeatMyTeam.Mobile.Tests
             Phone.OnUi(() => Application.Current.MainPage.Descendants().OfType<GameButton>().Single()
                 .GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(null));
             Assert.True(Phone.WaitUntil(() => Main.WebAppVisible && Main.LoadingVisible && completed));
-            Assert.True(Phone.TopWebView.Url.Contains("/account/loginguest?"));
+            Assert.Contains("/account/loginguest?", Phone.TopWebView.Url);
             Assert.True(int.TryParse(SavedProfile().UserId, out _));
             Assert.True(Phone.WaitUntil(() => !Main.LoadingVisible, 5));
         }
