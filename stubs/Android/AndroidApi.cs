@@ -7,7 +7,7 @@ namespace Android.OS
 {
     public class Bundle { }
 
-    public enum BuildVersionCodes { M = 23, N = 24, O = 26, P = 28, Q = 29 }
+    public enum BuildVersionCodes { N = 24, O = 26, Q = 29 }
 
     public static class Build
     {
@@ -61,14 +61,12 @@ namespace Android.Content
     public class Context
     {
         public const string PowerService = "power";
-        public const string NotificationService = "notification";
 
         public Context ApplicationContext => this;
 
         public object GetSystemService(string name) => name switch
         {
             PowerService => new PowerManager(),
-            NotificationService => Android.Phone.Current.Notifications,
             _ => null
         };
     }
@@ -78,11 +76,8 @@ namespace Android.Content
         public const string ActionMain = "android.intent.action.MAIN";
         readonly Dictionary<string, string> _extras = new Dictionary<string, string>();
 
-        public Intent(string action) => Action = action;
-        public Intent(Context context, Type type) => Component = type;
-
-        public string Action { get; }
-        public Type Component { get; }
+        public Intent(string action) { }
+        public Intent(Context context, Type type) { }
 
         public Intent PutExtra(string name, string value)
         {
@@ -124,7 +119,7 @@ namespace Android.App
 
     public class Service : Context { }
 
-    public enum PendingIntentFlags { OneShot = 0x40000000, UpdateCurrent = 0x8000000 }
+    public enum PendingIntentFlags { OneShot = 0x40000000 }
 
     public class PendingIntent
     {
@@ -133,7 +128,7 @@ namespace Android.App
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
     }
 
-    public enum NotificationImportance { Default = 3, High = 4 }
+    public enum NotificationImportance { High = 4 }
 
     [Flags]
     public enum NotificationDefaults { Sound = 1, Vibrate = 2 }

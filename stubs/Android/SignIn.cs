@@ -9,7 +9,6 @@ namespace Xamarin.Facebook
     public class AccessToken
     {
         public string Token { get; set; }
-        public string UserId { get; set; }
     }
 
     public class Profile
@@ -49,7 +48,7 @@ namespace Xamarin.Facebook.Login
                 callback.OnCancel();
                 return;
             }
-            CurrentAccessToken = new AccessToken { Token = System.Guid.NewGuid().ToString("N"), UserId = account.Id };
+            CurrentAccessToken = new AccessToken { Token = System.Guid.NewGuid().ToString("N") };
             callback.OnSuccess(new LoginResult { AccessToken = CurrentAccessToken, Profile = account });
         }
 

@@ -17,8 +17,6 @@ namespace Plugin.InAppBilling.Abstractions
     public class InAppBillingProduct
     {
         public string ProductId { get; set; }
-        public string Name { get; set; }
-        public string LocalizedPrice { get; set; }
     }
 
     public class InAppBillingPurchase

@@ -57,7 +57,13 @@ namespace Talvoto.BeatMyTeam.Mobile.Tests
             Assert.True(Phone.WaitUntil(() => Main.WebAppVisible && Phone.Printed("userHidden")));
         }
 
-        protected int Loads(string url) => Phone.Lines.ToList().Count(l => l == "web view: loading " + url);
+        protected string[] Printout()
+        {
+            lock (Phone.Lines)
+                return Phone.Lines.ToArray();
+        }
+
+        protected int Loads(string url) => Printout().Count(l => l == "web view: loading " + url);
 
         public void Dispose()
         {

@@ -22,7 +22,7 @@ namespace Talvoto.BeatMyTeam.Mobile.Tests
             _store.Reachable = true;
         }
 
-        bool Scripted(string pattern) => Phone.Lines.ToList().Any(l => Regex.IsMatch(l, "^script: " + pattern + "$"));
+        bool Scripted(string pattern) => Printout().Any(l => Regex.IsMatch(l, "^script: " + pattern + "$"));
 
         [Fact]
         public void UnpaidGooglePlayPurchaseHidesTheWaitDialog()
@@ -59,7 +59,7 @@ namespace Talvoto.BeatMyTeam.Mobile.Tests
             Assert.True(Phone.WaitUntil(() => Application.Current.MainPage.Navigation.ModalStack.Count == 0 && Scripted(Regex.Escape("closeShop();"))));
             Phone.OnUi(() => Messenger.Default.Send(new ClosePaymentWindowMessage()));
             System.Threading.Thread.Sleep(1000);
-            Assert.Single(Phone.Lines.ToList(), l => l == "script: closeShop();");
+            Assert.Single(Printout(), l => l == "script: closeShop();");
         }
 
         [Fact]
