@@ -26,7 +26,7 @@ namespace Xamarin.Forms
         {
             Device.PlatformServices = new PlatformServices(Android.Phone.Current.Ui);
             Device.SetIdiom(TargetIdiom.Phone);
-            Ticker.SetDefault(new PhoneTicker(Android.Phone.Current.Ui));
+            Ticker.SetDefault(Device.PlatformServices.CreateTicker());
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
         }
     }

@@ -45,12 +45,6 @@ namespace Android
             Console.WriteLine(line);
         }
 
-        public bool Printed(string text)
-        {
-            lock (Lines)
-                return Lines.Any(l => l.Contains(text));
-        }
-
         /// <summary>Starts the activity marked as the main launcher, as Android does.</summary>
         public void Launch() => OnUi(() =>
         {

@@ -54,7 +54,7 @@ namespace Talvoto.BeatMyTeam.Mobile.Tests
         {
             new UserProfileService().SaveProfile(UserProfile.GenerateGuestProfile()).Wait();
             Launch();
-            Assert.True(Phone.WaitUntil(() => Main.WebAppVisible && Phone.Printed("userHidden")));
+            Assert.True(Phone.WaitUntil(() => Main.WebAppVisible && Printout().Any(l => l.Contains("userHidden"))));
         }
 
         protected string[] Printout()
