@@ -64,12 +64,12 @@ namespace Talvoto.BeatMyTeam.Mobile
             }
         }
 
-        private void WebView_Navigated(object sender, WebNavigatedEventArgs e)
+        private async void WebView_Navigated(object sender, WebNavigatedEventArgs e)
         {
             // Any failed load is retried by reloading after a pause, with no retry limit.
             if (e.Result == WebNavigationResult.Success)
             {
-                Thread.Sleep(1300);
+                await Task.Delay(1300);
                 Messenger.Default.Send(new GameLoadedMessage());
                 Device.BeginInvokeOnMainThread(async () =>
                 {
@@ -84,7 +84,7 @@ namespace Talvoto.BeatMyTeam.Mobile
             }
             else
             {
-                Thread.Sleep(2000);
+                await Task.Delay(2000);
                 webView.Reload();
             }
         }

@@ -26,7 +26,10 @@ namespace Talvoto.BeatMyTeam.Mobile.Droid.Helpers
             // finishes.
             Device.BeginInvokeOnMainThread(async () =>
             {
-                await RegisterHub(fbInstance.Token);
+                // On a first launch Firebase may not have made the token yet; MessagingService
+                // registers it when it comes.
+                if (fbInstance.Token != null)
+                    await RegisterHub(fbInstance.Token);
             });
         }
 
@@ -97,9 +100,9 @@ namespace Talvoto.BeatMyTeam.Mobile.Droid.Helpers
             intent.PutExtra("title", title);
             intent.PutExtra("contenttype", contentType);
             intent.PutExtra("contentvalue", contentValue);
-            // Request code 0 with the same target activity means each new pending intent can match
-            // the previous one; the extras carried are whatever this call supplies.
-            var pendingIntent = PendingIntent.GetActivity(messagingService, 0, intent, PendingIntentFlags.OneShot);
+            // A request code of its own keeps a pending intent that is still live, with its older
+            // extras, from being handed back for this one.
+            var pendingIntent = PendingIntent.GetActivity(messagingService, new Random().Next(), intent, PendingIntentFlags.OneShot);
 
             var notificationSoundUri = RingtoneManager.GetDefaultUri(RingtoneType.Notification);
             var channelId = "channel-01";

@@ -77,7 +77,10 @@ namespace Android.Content
         readonly Dictionary<string, string> _extras = new Dictionary<string, string>();
 
         public Intent(string action) { }
-        public Intent(Context context, Type type) { }
+        public Intent(Context context, Type type) => Component = type;
+
+        /// <summary>The activity it starts; with the action, what Android matches intents by (extras aside).</summary>
+        public Type Component { get; }
 
         public Intent PutExtra(string name, string value)
         {
@@ -121,11 +124,43 @@ namespace Android.App
 
     public enum PendingIntentFlags { OneShot = 0x40000000 }
 
+    /// <summary>
+    /// As Android keeps them: while one for the same request code, flags and activity is live, it is
+    /// handed back as it was, with its first extras; a one-shot one ends when it is sent.
+    /// </summary>
     public class PendingIntent
     {
-        PendingIntent(Intent intent) => Intent = intent;
+        readonly int _requestCode;
+        readonly PendingIntentFlags _flags;
+
+        PendingIntent(int requestCode, Intent intent, PendingIntentFlags flags) => (_requestCode, Intent, _flags) = (requestCode, intent, flags);
         public Intent Intent { get; }
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
+
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            var live = Android.Phone.Current.PendingIntents;
+            lock (live)
+            {
+                var pending = live.Find(p => p._requestCode == requestCode && p._flags == flags && p.Intent.Component == intent.Component);
+                if (pending == null)
+                    live.Add(pending = new PendingIntent(requestCode, intent, flags));
+                return pending;
+            }
+        }
+
+        /// <summary>The intent it carries, or null once a one-shot one has been sent.</summary>
+        internal Intent Send()
+        {
+            var live = Android.Phone.Current.PendingIntents;
+            lock (live)
+            {
+                if (!live.Contains(this))
+                    return null;
+                if (_flags.HasFlag(PendingIntentFlags.OneShot))
+                    live.Remove(this);
+                return Intent;
+            }
+        }
     }
 
     public enum NotificationImportance { High = 4 }

@@ -1,5 +1,5 @@
-// Stand-in for Firebase Cloud Messaging on the phone: the instance token, made once per phone,
-// and the messaging service that data messages reach.
+// Stand-in for Firebase Cloud Messaging on the phone: the instance token, made once per phone
+// in the background, and the messaging service that it and the data messages reach.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,17 @@ namespace Firebase.Iid
     {
         public static FirebaseInstanceId Instance { get; } = new FirebaseInstanceId();
 
-        public string Token => Android.Phone.Current.FirebaseToken;
+        /// <summary>Null until it has been made; asking starts that.</summary>
+        public string Token
+        {
+            get
+            {
+                var token = Android.Phone.Current.FirebaseToken;
+                if (token == null)
+                    Android.Phone.Current.MakeFirebaseToken();
+                return token;
+            }
+        }
     }
 }
 
@@ -24,5 +34,6 @@ namespace Firebase.Messaging
     public class FirebaseMessagingService : Android.App.Service
     {
         public virtual void OnMessageReceived(RemoteMessage message) { }
+        public virtual void OnNewToken(string token) { }
     }
 }

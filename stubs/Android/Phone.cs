@@ -30,7 +30,10 @@ namespace Android
         public static Phone Current { get; private set; }
         public UiThread Ui { get; } = new UiThread();
         public NotificationManager Notifications { get; } = new NotificationManager();
-        public string FirebaseToken { get; } = Guid.NewGuid().ToString("N");
+        public List<PendingIntent> PendingIntents { get; } = new List<PendingIntent>();
+        /// <summary>None until Firebase has made it, in the background, after the app first asks.</summary>
+        public string FirebaseToken => _firebaseToken;
+        string _firebaseToken;
         public List<Timer> Timers { get; } = new List<Timer>();
         /// <summary>The accounts that the sign-ins hand back; none, and they cancel.</summary>
         public Xamarin.Facebook.Profile FacebookAccount { get; set; }
@@ -88,13 +91,19 @@ namespace Android
         /// <summary>The web view on top follows a link to url.</summary>
         public void Navigate(string url) => OnUi(() => TopWebView.Navigate(url));
 
-        /// <summary>A Firebase data message reaches the app's messaging service.</summary>
-        public void Push(IDictionary<string, string> data)
+        FirebaseMessagingService MessagingService() =>
+            (FirebaseMessagingService)Activator.CreateInstance(_app.GetTypes().First(t => t.IsSubclassOf(typeof(FirebaseMessagingService))));
+
+        /// <summary>Firebase makes the token and hands it to the app's messaging service.</summary>
+        internal void MakeFirebaseToken() => Task.Run(() =>
         {
-            var type = _app.GetTypes().First(t => t.IsSubclassOf(typeof(FirebaseMessagingService)));
-            var service = (FirebaseMessagingService)Activator.CreateInstance(type);
-            Task.Run(() => service.OnMessageReceived(new RemoteMessage(data))).Wait();
-        }
+            if (Interlocked.CompareExchange(ref _firebaseToken, Guid.NewGuid().ToString("N"), null) == null)
+                MessagingService().OnNewToken(_firebaseToken);
+        });
+
+        /// <summary>A Firebase data message reaches the app's messaging service.</summary>
+        public void Push(IDictionary<string, string> data) =>
+            Task.Run(() => MessagingService().OnMessageReceived(new RemoteMessage(data))).Wait();
 
         /// <summary>Taps the notification with that id: its intent reaches the activity.</summary>
         public bool Open(int id)
@@ -103,7 +112,9 @@ namespace Android
             lock (Notifications.Shade)
                 if (!Notifications.Shade.TryGetValue(id, out notification))
                     return false;
-            OnUi(() => _activity.NewIntent(notification.ContentIntent.Intent));
+            var intent = notification.ContentIntent.Send();
+            if (intent != null)
+                OnUi(() => _activity.NewIntent(intent));
             return true;
         }
 

@@ -1,4 +1,7 @@
+using System;
+using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using GalaSoft.MvvmLight.Messaging;
 using Talvoto.BeatMyTeam.Mobile.Controls;
 using Talvoto.BeatMyTeam.Mobile.Messaging;
@@ -48,11 +51,27 @@ namespace Talvoto.BeatMyTeam.Mobile.Tests
             Assert.True(Phone.WaitUntil(() => !Main.LoadingVisible, 5));
         }
 
+        /// <summary>The longest the UI thread took to run a tap in that time.</summary>
+        TimeSpan LongestUiWait(double seconds)
+        {
+            var longest = TimeSpan.Zero;
+            for (var end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end; Thread.Sleep(50))
+            {
+                var watch = Stopwatch.StartNew();
+                Phone.OnUi(() => { });
+                longest = watch.Elapsed > longest ? watch.Elapsed : longest;
+            }
+            return longest;
+        }
+
         [Fact]
-        public void FailedPageLoadIsRetried()
+        public void PageLoadsLeaveTheScreenFreeAndFailedOnesAreRetried()
         {
             LaunchGuestGame();
+            Phone.Navigate(Phone.TopWebView.Url);
+            Assert.InRange(LongestUiWait(2), TimeSpan.Zero, TimeSpan.FromMilliseconds(500));
             Phone.Navigate(Server + "/missing");
+            Assert.InRange(LongestUiWait(3), TimeSpan.Zero, TimeSpan.FromMilliseconds(500));
             Assert.True(Phone.WaitUntil(() => Loads(Server + "/missing") >= 2));
         }
 

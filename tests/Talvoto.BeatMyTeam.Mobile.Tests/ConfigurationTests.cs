@@ -29,9 +29,9 @@ namespace Talvoto.BeatMyTeam.Mobile.Tests
             var configuration = Configuration();
             Assert.Equal("http://host/account/loginguest?appkey=key&providertype=GooglePlay&guestid=g1&culture=en",
                 configuration.GuestGameEntryUrl("g1", "en"));
-            Assert.Equal("http://host/account/loginsocial?firstName=Ann&lastName=Lee&email=a@b.c&profilePictureUrl=image&externalUserId=7&externalProvider=Facebook&culture=en&appKey=key&providerType=GooglePlay",
+            Assert.Equal("http://host/account/loginsocial?firstName=Ann&lastName=Lee&email=a%40b.c&profilePictureUrl=p&externalUserId=7&externalProvider=Facebook&culture=en&appKey=key&providerType=GooglePlay",
                 configuration.LoginSocialEntryUrl(new FacebookUser("7", "t", "Ann", "Lee", "a@b.c", "p"), "Facebook", "en"));
-            Assert.Equal("http://host/account/loginsocial?firstName=Bo&lastName=Bo&email=b@c.d&profilePictureUrl=http://p/&externalUserId=8&externalProvider=Google&culture=en&appKey=key&providerType=GooglePlay",
+            Assert.Equal("http://host/account/loginsocial?firstName=Bo&lastName=Bo&email=b%40c.d&profilePictureUrl=http%3a%2f%2fp%2f&externalUserId=8&externalProvider=Google&culture=en&appKey=key&providerType=GooglePlay",
                 configuration.LoginSocialEntryUrl(new GoogleUser { Id = "8", Name = "Bo", Email = "b@c.d", Picture = new Uri("http://p") }, "Google", "en"));
             Assert.Equal("http://host/home/navigate?contenttype=match&contentValue=42",
                 configuration.GameEntryForNotificationUrl("match", "42"));

@@ -64,6 +64,9 @@ namespace Talvoto.BeatMyTeam.Mobile.Tests
         {
             LaunchGuestGame();
             Push("Match starts", "match", "42");
+            Push("Cup final", "match", "43");
+            Assert.True(Phone.Open(43));
+            Assert.True(Phone.WaitUntil(() => Phone.TopWebView.Url == Server + "/home/navigate?contenttype=match&contentValue=43"));
             Assert.True(Phone.Open(42));
             Assert.True(Phone.WaitUntil(() => Phone.TopWebView.Url == Server + "/home/navigate?contenttype=match&contentValue=42"));
         }

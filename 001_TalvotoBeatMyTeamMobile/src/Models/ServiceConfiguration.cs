@@ -1,3 +1,5 @@
+using System.Web;
+
 namespace Talvoto.BeatMyTeam.Mobile.Models
 {
     public class ServiceConfiguration
@@ -38,8 +40,8 @@ namespace Talvoto.BeatMyTeam.Mobile.Models
 
         public string LoginSocialEntryUrl(FacebookUser facebookUser, string externalProvider, string culture)
         {
-            return SocialEndpoint + "?firstName=" + facebookUser.FirstName + "&lastName=" + facebookUser.LastName +
-                "&email=" + facebookUser.Email + "&profilePictureUrl=image" + "&externalUserId=" + facebookUser.Id +
+            return SocialEndpoint + "?firstName=" + HttpUtility.UrlEncode(facebookUser.FirstName) + "&lastName=" + HttpUtility.UrlEncode(facebookUser.LastName) +
+                "&email=" + HttpUtility.UrlEncode(facebookUser.Email) + "&profilePictureUrl=" + HttpUtility.UrlEncode(facebookUser.Picture) + "&externalUserId=" + facebookUser.Id +
                 "&externalProvider=" + externalProvider + "&culture=" + culture + "&appKey=" + APPKEY +
                 "&providerType=" + ProviderType;
         }
@@ -47,8 +49,8 @@ namespace Talvoto.BeatMyTeam.Mobile.Models
 
         public string LoginSocialEntryUrl(GoogleUser googleUser, string externalProvider, string culture)
         {
-            return SocialEndpoint + "?firstName=" + googleUser.Name + "&lastName=" + googleUser.Name +
-                "&email=" + googleUser.Email + string.Format("&profilePictureUrl={0}&", googleUser.Picture) + "externalUserId=" + googleUser.Id +
+            return SocialEndpoint + "?firstName=" + HttpUtility.UrlEncode(googleUser.Name) + "&lastName=" + HttpUtility.UrlEncode(googleUser.Name) +
+                "&email=" + HttpUtility.UrlEncode(googleUser.Email) + string.Format("&profilePictureUrl={0}&", HttpUtility.UrlEncode(googleUser.Picture?.ToString())) + "externalUserId=" + googleUser.Id +
                 "&externalProvider=" + externalProvider + "&culture=" + culture + "&appKey=" + APPKEY +
                 "&providerType=" + ProviderType;
         }
