@@ -30,7 +30,7 @@ namespace Android
         public static Phone Current { get; private set; }
         public UiThread Ui { get; } = new UiThread();
         public NotificationManager Notifications { get; } = new NotificationManager();
-        public List<PendingIntent> PendingIntents { get; } = new List<PendingIntent>();
+        internal List<PendingIntent> PendingIntents { get; } = new List<PendingIntent>();
         /// <summary>None until Firebase has made it, in the background, after the app first asks.</summary>
         public string FirebaseToken => _firebaseToken;
         string _firebaseToken;
