@@ -37,12 +37,11 @@ namespace Talvoto.BeatMyTeam.Mobile.Droid.Helpers
         {
             // Strips spaces and angle brackets that a token printed as text can contain, leaving
             // only the raw handle.
-            var strDeviceToken = deviceToken.ToString().Replace(" ", "").Replace("<", "").Replace(">", "");
+            var strDeviceToken = deviceToken.Replace(" ", "").Replace("<", "").Replace(">", "");
             string currentCulture = "en";
             var userService = SimpleIoc.Default.GetInstance<UserProfileService>();
             var pushService = SimpleIoc.Default.GetInstance<PushNotificationService>();
-            UserProfile user;
-            user = await userService.LoadProfile();
+            UserProfile user = await userService.LoadProfile();
             if (user != null)
             {
                 // The user id serves as both installation id and user id, so one registration is
@@ -93,7 +92,7 @@ namespace Talvoto.BeatMyTeam.Mobile.Droid.Helpers
             // The group key is built only when both content type and value are present, so all
             // messages about the same item stack under one summary; an empty group means no
             // grouping.
-            string notificationGroup = contentType != null && contentValue != null ? $"com.talvoto.beatmyteam.{contentType?.ToUpper()}:{contentValue}" : string.Empty;
+            string notificationGroup = contentType != null && contentValue != null ? $"com.talvoto.beatmyteam.{contentType.ToUpper()}:{contentValue}" : string.Empty;
 
             var intent = new Intent(messagingService, typeof(MainActivity));
             intent.PutExtra("messagebody", messageBody);
@@ -106,7 +105,7 @@ namespace Talvoto.BeatMyTeam.Mobile.Droid.Helpers
 
             var notificationSoundUri = RingtoneManager.GetDefaultUri(RingtoneType.Notification);
             var channelId = "channel-01";
-            var channelName = $"Channel Name";
+            var channelName = "Channel Name";
             var importance = NotificationImportance.High;
 
             // From Android O on, a notification without a channel is not shown, so the channel
@@ -182,7 +181,7 @@ namespace Talvoto.BeatMyTeam.Mobile.Droid.Helpers
 
         public static void ProcessNotificationFromIntent(Context context, Intent intent)
         {
-            var gameID = intent.GetStringExtra("messagebody");
+            var messageBody = intent.GetStringExtra("messagebody");
             string title = intent.GetStringExtra("title");
             string contentType = intent.GetStringExtra("contenttype");
             string contentValue = intent.GetStringExtra("contentvalue");
@@ -196,7 +195,7 @@ namespace Talvoto.BeatMyTeam.Mobile.Droid.Helpers
             // The message body is stored under "messagebody"; its presence marks the intent as
             // coming from a tapped notification, and only then does the app open the related game
             // or item.
-            if (!string.IsNullOrEmpty(gameID))
+            if (!string.IsNullOrEmpty(messageBody))
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
