@@ -1,4 +1,3 @@
-using GalaSoft.MvvmLight.Messaging;
 using Talvoto.BeatMyTeam.Mobile.Models;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
@@ -29,7 +28,6 @@ namespace Talvoto.BeatMyTeam.Mobile
         {
             InitializeComponent();
 
-            var messenger = Messenger.Default;
             MainPage = new MainPage();
 
         }

@@ -198,7 +198,7 @@ namespace Talvoto.BeatMyTeam.Mobile.ViewModels
 
         private void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
         {
-            if ((e.NetworkAccess == NetworkAccess.Internet || e.NetworkAccess == NetworkAccess.ConstrainedInternet))
+            if (e.NetworkAccess == NetworkAccess.Internet || e.NetworkAccess == NetworkAccess.ConstrainedInternet)
             {
                 SetState(ViewModelState.ConnectionRegained);
                 Messenger.Default.Send(new ReloadGameMessage());

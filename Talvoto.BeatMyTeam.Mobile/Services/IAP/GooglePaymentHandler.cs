@@ -27,7 +27,7 @@ namespace Talvoto.BeatMyTeam.Mobile.Services.IAP
                 }
             }
             //We call it anyway to hide waiting.
-            return $"$('#ModalPleaseWait').modal('hide');";
+            return "$('#ModalPleaseWait').modal('hide');";
         }
 
         private string GetProductIdFromUrl(string url)
